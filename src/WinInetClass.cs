@@ -23,5 +23,7 @@ namespace DUNService
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(1610809350)]
 		public virtual extern int StartDUN([In][Out] ref int hWnd, [In][Out][MarshalAs(UnmanagedType.BStr)] ref string strDUN);
+		public virtual extern event __WinInet_ConnectionMadeEventHandler ConnectionMade;
+		public virtual extern event __WinInet_ConnectionClosedEventHandler ConnectionClosed;
 	}
 }
