@@ -14,7 +14,6 @@ namespace DUNService
 
 		private void Init()
 		{
-			IConnectionPoint pCP = null;
 			// These bytes give the IID of the __WinInet event interface that the sinks implement.
 			Guid tmpguid = new Guid(new byte[]
 			{
@@ -36,8 +35,7 @@ namespace DUNService
 				0xb9
 			});
 			// Finding the connection point is deferred until the first subscription.
-			m_ConnectionPointContainer.FindConnectionPoint(ref tmpguid, out pCP);
-			m_ConnectionPoint = (IConnectionPoint)pCP;
+			m_ConnectionPointContainer.FindConnectionPoint(ref tmpguid, out m_ConnectionPoint);
 			m_aEventSinkHelpers = new ArrayList();
 		}
 
@@ -55,11 +53,9 @@ namespace DUNService
 					Init();
 				}
 				__WinInet_SinkHelper sinkHelper = new __WinInet_SinkHelper();
-				int wCookie = 0;
 				// The cookie is saved on the sink because Unadvise needs it to detach exactly this
 				// sink.
-				m_ConnectionPoint.Advise(sinkHelper, out wCookie);
-				sinkHelper.m_dwCookie = wCookie;
+				m_ConnectionPoint.Advise(sinkHelper, out sinkHelper.m_dwCookie);
 				// Only the made delegate is set, so this sink never raises ConnectionClosed.
 				sinkHelper.m_ConnectionMadeDelegate = handler;
 				m_aEventSinkHelpers.Add(sinkHelper);
@@ -118,9 +114,7 @@ namespace DUNService
 					Init();
 				}
 				__WinInet_SinkHelper sinkHelper = new __WinInet_SinkHelper();
-				int wCookie = 0;
-				m_ConnectionPoint.Advise(sinkHelper, out wCookie);
-				sinkHelper.m_dwCookie = wCookie;
+				m_ConnectionPoint.Advise(sinkHelper, out sinkHelper.m_dwCookie);
 				sinkHelper.m_ConnectionClosedDelegate = handler;
 				m_aEventSinkHelpers.Add(sinkHelper);
 			}
