@@ -14,28 +14,10 @@ namespace DUNService
 
 		private void Init()
 		{
-			// These bytes give the IID of the __WinInet event interface that the sinks implement.
-			Guid tmpguid = new Guid(new byte[]
-			{
-				0x85,
-				0xfd,
-				0xef,
-				40,
-				0x40,
-				0x72,
-				0xd4,
-				0x4f,
-				0x95,
-				0xb1,
-				0xf2,
-				0x5d,
-				13,
-				0x37,
-				0x17,
-				0xb9
-			});
+			// This is the IID of the __WinInet event interface that the sinks implement.
+			Guid iid = typeof(__WinInet).GUID;
 			// Finding the connection point is deferred until the first subscription.
-			m_ConnectionPointContainer.FindConnectionPoint(ref tmpguid, out m_ConnectionPoint);
+			m_ConnectionPointContainer.FindConnectionPoint(ref iid, out m_ConnectionPoint);
 			m_aEventSinkHelpers = new ArrayList();
 		}
 
